@@ -1,0 +1,16 @@
+using UnityEngine;
+
+/// <summary>
+/// Contains no behaviour.
+/// </summary>
+public class MarineFire : MonoBehaviour {
+
+	
+	void Start () {
+	
+	}
+
+	void Update () {
+	
+	}
+}
