@@ -106,26 +106,19 @@ namespace UnityEngine {
 
 		internal static void Destroy (Object obj, float t) { doomed.Add (new KeyValuePair<Object, float> (obj, Time.time + t)); }
 
+		// The scripts destroy whole objects only.
 		static void Kill (Object obj) {
-			var go = obj as GameObject;
-			if (go == null) {
-				var c = (Component)obj;
-				Disable (c);
-				c.gameObject.components.Remove (c);
-				return;
-			}
+			var go = (GameObject)obj;
 			if (go.destroyed) return;
 			foreach (var t in go.transform.GetComponentsInChildren<Transform> ()) {
-				foreach (var c in t.gameObject.components) Disable (c);
+				foreach (var b in t.gameObject.components.OfType<MonoBehaviour> ()) Disable (b);
 				t.gameObject.destroyed = true;
 				objects.Remove (t.gameObject);
 			}
 			if (go.transform.parent != null) go.transform.parent.children.Remove (go.transform);
 		}
 
-		static void Disable (Component c) {
-			var b = c as MonoBehaviour;
-			if (b == null) return;
+		static void Disable (MonoBehaviour b) {
 			if (b.gameObject.live && b.enabled) Call (b, "OnDisable");
 			StopCoroutines (b);
 		}
