@@ -155,6 +155,8 @@ public class GameMgr : MonoBehaviour {
 					// Example: 1.7 + (20..39) * 0.1 gives a wait of 3.7 to 5.6 s.
 					float waitTime = createMarineTime + Random.Range (20, 40) * 0.1f;
 					yield return new WaitForSeconds(waitTime);
+					// The other spawner may have taken the last slot during the wait.
+					if(currentEnemyNum >= maxEnemyNum) continue;
 					int idx = Random.Range (1, points.Length);
 					Instantiate (marinePrefabs, points[idx].position, Quaternion.Euler(0, Random.Range(0, 360), 0));
 					currentEnemyNum++;
@@ -177,6 +179,8 @@ public class GameMgr : MonoBehaviour {
 					// Example: 3.0 + (30..49) * 0.1 gives a wait of 6.0 to 7.9 s.
 					float waitTime = createFirebatTime + Random.Range (30, 50) * 0.1f;
 					yield return new WaitForSeconds(waitTime);
+					// The other spawner may have taken the last slot during the wait.
+					if(currentEnemyNum >= maxEnemyNum) continue;
 					Debug.Log ("num = 2");
 					int idx = Random.Range (1, points.Length);
 					

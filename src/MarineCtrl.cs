@@ -317,6 +317,8 @@ public class MarineCtrl : MonoBehaviour {
 	//데미지가 누적되었을 때 몬스터의 HP를 교정하는 함수
 	void OnDamage(object[] _params)
 	{
+		// A body that is already dead takes no more hits, so it is counted and scored once.
+		if(isDie) return;
 		//혈흔
 		StartCoroutine(CreateBloodEffect((Vector3)_params[0]));
 		//몬스터의 체력을 damage만큼 차감한다

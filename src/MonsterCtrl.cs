@@ -220,7 +220,7 @@ public class MonsterCtrl : MonoBehaviour {
 				if(prevState != MonsterState.attack){
 					Debug.Log("attack");
 					// The 0.6 s delay lets the attack pose begin before the flames start. Leaving
-					// the attack state before then does not cancel the ignition.
+					// the attack state before then cancels the ignition.
 					StartCoroutine(FireTorch(0.6f));
 				}
 				break;
@@ -266,6 +266,7 @@ public class MonsterCtrl : MonoBehaviour {
 	
 	IEnumerator FireTorch(float waitTime){
 		yield return new WaitForSeconds(waitTime);
+		if(monsterState != MonsterState.attack) yield break;
 		// particleEmitter is the legacy particle API and needs a legacy emitter on each torch
 		// object.
 		torch0In.particleEmitter.emit = true;
@@ -290,8 +291,10 @@ public class MonsterCtrl : MonoBehaviour {
 		torch0Out.particleEmitter.emit = false;
 		torch1In.particleEmitter.emit = false;
 		torch1Out.particleEmitter.emit = false;
-		// A 0.3 s break in the flames when hit during an attack, after which they restart.
+		// A 0.3 s break in the flames when hit during an attack, after which they restart if the
+		// attack goes on.
 		yield return new WaitForSeconds(0.3f);
+		if(monsterState != MonsterState.attack) yield break;
 		torch0In.particleEmitter.emit = true;
 		torch0Out.particleEmitter.emit = true;
 		torch1In.particleEmitter.emit = true;
@@ -351,6 +354,8 @@ public class MonsterCtrl : MonoBehaviour {
 	//데미지가 누적되었을 때 몬스터의 HP를 교정하는 함수
 	void OnDamage(object[] _params)
 	{
+		// A body that is already dead takes no more hits, so it is counted and scored once.
+		if(isDie) return;
 		//혈흔
 		StartCoroutine(CreateBloodEffect((Vector3)_params[0]));
 		

@@ -44,6 +44,8 @@ public class EnemyTests {
 		Assert.NotEmpty (Play.Named ("BloodDecal(Clone)"));
 		Assert.Equal ("Marine", marine.tag);
 		marine.SendMessage ("OnDamage", hit, SendMessageOptions.DontRequireReceiver);
+		// A second bullet in the same frame finds the body dead.
+		marine.SendMessage ("OnDamage", hit, SendMessageOptions.DontRequireReceiver);
 		Input.SetButton ("Fire1", true);
 		Engine.Run (0.5f);
 		Assert.Equal ("Dead", marine.tag);
@@ -112,7 +114,9 @@ public class EnemyTests {
 		for (int i = 0; i < 19; i++) firebat.gameObject.SendMessage ("OnDamage", hit, SendMessageOptions.DontRequireReceiver);
 		Assert.Equal ("Enemy", firebat.tag);
 		firebat.gameObject.SendMessage ("OnDamage", hit, SendMessageOptions.DontRequireReceiver);
+		int score = gm.score;
+		firebat.gameObject.SendMessage ("OnDamage", hit, SendMessageOptions.DontRequireReceiver);
 		Assert.Equal ("Dead", firebat.tag);
-		Assert.Equal (new[] { 1, 1 }, new[] { gm.firebatNumber, gm.killedFirebat });
+		Assert.Equal (new[] { 1, 1, score }, new[] { gm.firebatNumber, gm.killedFirebat, gm.score });
 	}
 }
