@@ -10,10 +10,10 @@ public class GranadeItem : MonoBehaviour {
 	
 	void Start () {
 		// Needs a child named Grenade; that child is the part that spins.
-		Transform _bullet = transform.FindChild ("Grenade");
+		Transform _grenade = transform.FindChild ("Grenade");
 		_playerCtrl = GameObject.Find ("Player").GetComponent<PlayerCtrl> ();
 		_gameMgr = GameObject.Find ("GameManager").GetComponent<GameMgr> ();
-		grenade = _bullet.gameObject;
+		grenade = _grenade.gameObject;
 	}
 
 	void Update () {

@@ -65,8 +65,8 @@ public class GrenadeCtrl : MonoBehaviour {
 						_monsterCtrl.MonsterDie();
 					}
 					else{
-						MarineCtrl _monsterCtrl = coll.gameObject.GetComponent<MarineCtrl>();
-						_monsterCtrl.MonsterDie();
+						MarineCtrl _marineCtrl = coll.gameObject.GetComponent<MarineCtrl>();
+						_marineCtrl.MonsterDie();
 					}
 					//	(폭발력, 수류탄의 위치, 반경, 위쪽 보정값)
 					coll.rigidbody.AddExplosionForce(-800.0f , this.gameObject.transform.position,10.0f , 300.0f);
