@@ -38,11 +38,9 @@ public class DoorCtrl : MonoBehaviour {
 
 		if (open) {
 			openSpeed = 0.12f;
-		} else if(!open){
+		} else {
 			openSpeed = -0.12f;
 		}
-		else 
-			yield break;
 
 		// Ten steps of 0.12 move each half 1.2 units, mirrored in opposite directions.
 		for (int i = 0; i < 10; i++) {
